@@ -1,0 +1,6 @@
+namespace Solvaria.IPInformer.Fundamental
+{
+    public class PropertyBase
+    {
+    }
+}
