@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Sockets;
 
 namespace Solvaria.IPInformer.ModuleLayer
 {
@@ -9,9 +10,9 @@ namespace Solvaria.IPInformer.ModuleLayer
 		{
 			Fundamental.IPProperty ipProperty = new Fundamental.IPProperty();
 
-			// Takes the first host address, which may be IPv6 or loopback depending on adapter
-			// order.
-			ipProperty.InternalIP = Dns.GetHostEntry(Dns.GetHostName()).AddressList[0].ToString();
+			IPAddress[] addresses = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
+			ipProperty.InternalIP = (Array.Find(addresses, address => address.AddressFamily == AddressFamily.InterNetwork &&
+				!IPAddress.IsLoopback(address)) ?? addresses[0]).ToString();
 			ipProperty.PublicIP = GetPublicIP(publicIPCheckAddress);
 			ipProperty.UpdateDateTime = DateTime.Now;
 
@@ -22,9 +23,7 @@ namespace Solvaria.IPInformer.ModuleLayer
 		{
 			using (WebClient client = new WebClient())
 			{
-				// The whole response body becomes PublicIP, untrimmed, so any whitespace counts as
-				// a change.
-				return client.DownloadString(publicIPCheckAddress);
+				return client.DownloadString(publicIPCheckAddress).Trim();
 			}
 		}
 	}

@@ -1,15 +1,29 @@
 using System;
 using System.ComponentModel;
+using System.IO;
 using System.Net;
 using System.Net.Mail;
+using System.Xml.Serialization;
 
 namespace Solvaria.IPInformer.ModuleLayer
 {
 	public static class InformManager
 	{
+		private static readonly string _informOptionPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InformOption.xml");
+
+		private static readonly XmlSerializer _informOptionSerializer = new XmlSerializer(typeof(Fundamental.InformOptionProperty));
+
+		/// <summary>
+		/// Returns the mail options that Save wrote, or null when none were saved yet.
+		/// </summary>
 		public static Fundamental.InformOptionProperty GetInformOption()
 		{
-			return null;
+			if (!File.Exists(_informOptionPath)) return null;
+
+			using (StreamReader reader = new StreamReader(_informOptionPath))
+			{
+				return (Fundamental.InformOptionProperty)_informOptionSerializer.Deserialize(reader);
+			}
 		}
 
 		/// <summary>
@@ -59,8 +73,15 @@ namespace Solvaria.IPInformer.ModuleLayer
 			smtpClient.SendAsync(mail, null);
 		}
 
+		/// <summary>
+		/// Writes the mail options to InformOption.xml beside the program, replacing earlier ones.
+		/// </summary>
 		public static void Save(Fundamental.InformOptionProperty informOptionProperty)
 		{
+			using (StreamWriter writer = new StreamWriter(_informOptionPath))
+			{
+				_informOptionSerializer.Serialize(writer, informOptionProperty);
+			}
 		}
 
 		private static void smtpClient_SendCompleted(object sender, AsyncCompletedEventArgs e)
