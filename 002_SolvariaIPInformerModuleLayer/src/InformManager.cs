@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Mail;
@@ -70,7 +71,7 @@ namespace Solvaria.IPInformer.ModuleLayer
 			smtpClient.SendCompleted += smtpClient_SendCompleted;
 			// Sending is asynchronous, so delivery failures surface later in SendCompleted rather
 			// than here.
-			smtpClient.SendAsync(mail, null);
+			smtpClient.SendAsync(mail, mail);
 		}
 
 		/// <summary>
@@ -86,10 +87,14 @@ namespace Solvaria.IPInformer.ModuleLayer
 
 		private static void smtpClient_SendCompleted(object sender, AsyncCompletedEventArgs e)
 		{
+			((MailMessage)e.UserState).Dispose();
+			((SmtpClient)sender).Dispose();
+
 			if (e.Error != null)
 			{
-				// This throws on the completion callback, outside any caller's try block.
-				throw new Exception(e.Error.Message, e.Error);
+				// Traced, not thrown: a throw on the completion callback, outside any caller's try block,
+				// could end the program.
+				Trace.TraceError(e.Error.ToString());
 			}
 		}
 	}

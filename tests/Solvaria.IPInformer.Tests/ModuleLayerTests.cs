@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -110,6 +111,19 @@ namespace Solvaria.IPInformer.Tests
 				Assert.Contains("Subject: IP Information", mail);
 				Assert.Contains("internal IP is: 10.0.0.2;", mail);
 				Assert.Contains("public IP is: 1.2.3.4;", mail);
+
+				// A refused log-in is traced, not thrown on the completion callback.
+				InformOptionProperty refused = Options("localhost");
+				refused.EncryptedPassword = Utility.Encrypt("wrong");
+				StringWriter trace = new StringWriter();
+				Trace.Listeners.Add(new TextWriterTraceListener(trace, "refused"));
+				Assert.True(InformManager.Inform(null, IP("10.0.0.2", "1.2.3.4"), refused));
+				for (int wait = 0; wait < 100 && !trace.ToString().Contains("SmtpException"); wait++)
+				{
+					Thread.Sleep(100);
+				}
+				Trace.Listeners.Remove("refused");
+				Assert.Contains("SmtpException", trace.ToString());
 			}
 		}
 	}
