@@ -20,7 +20,7 @@ namespace Solvaria.IPInformer.Fundamental
             }
             DESCryptoServiceProvider descsp = new DESCryptoServiceProvider();
             MemoryStream memory = new MemoryStream();
-            CryptoStream crypto = new CryptoStream(memory, descsp.CreateEncryptor(_bytes, _bytes), CryptoStreamMode.Write);
+            CryptoStream crypto = new CryptoStream(memory, descsp.CreateEncryptor(_desKey, _desKey), CryptoStreamMode.Write);
             StreamWriter sw = new StreamWriter(crypto);
             sw.Write(originalString);
             sw.Flush();
@@ -42,7 +42,7 @@ namespace Solvaria.IPInformer.Fundamental
             }
             DESCryptoServiceProvider descsp = new DESCryptoServiceProvider();
             MemoryStream memory = new MemoryStream(Convert.FromBase64String(cryptedString));
-            CryptoStream crypto = new CryptoStream(memory, descsp.CreateDecryptor(_bytes, _bytes), CryptoStreamMode.Read);
+            CryptoStream crypto = new CryptoStream(memory, descsp.CreateDecryptor(_desKey, _desKey), CryptoStreamMode.Read);
             StreamReader sr = new StreamReader(crypto);
             return sr.ReadToEnd();
         }
@@ -50,6 +50,6 @@ namespace Solvaria.IPInformer.Fundamental
         /// <summary>
         /// DES Key.
         /// </summary>
-        private static byte[] _bytes = Encoding.ASCII.GetBytes("CHANGEME");
+        private static byte[] _desKey = Encoding.ASCII.GetBytes("CHANGEME");
     }
 }
